@@ -232,15 +232,15 @@ public class Player : MonoBehaviour
     private void Damage(int healthLoss)
     {
         // A shield layer absorbs the hit completely and ignores hurt cooldown; the wrap visual is
-        // hidden after any absorbed hit even if layers remain.
+        // hidden once the last layer is gone.
         if(shieldLayers > 0)
         {
             shieldLayers--;
             if(shieldLayers <= 0)
             {
                 FMODUnity.RuntimeManager.PlayOneShot("event:/Power Ups/Bubble_Wrap");
+                bubbleWrapRenderer.gameObject.SetActive(false);
             }
-            bubbleWrapRenderer.gameObject.SetActive(false);
             return;
         }
         // Hurt cooldown gives a short invulnerability so one contact cannot drain several hearts.
@@ -409,6 +409,7 @@ public class Player : MonoBehaviour
             {
                 fireRateTimer = 0;
                 Projectile bubble = Instantiate(bubbleProjectilePrefab);
+                bubble.SetShotPlayer(this);
                 // Spawns one unit ahead of the fish so the bubble does not start inside the
                 // player.
                 bubble.transform.position = (Vector2)transform.position + rigBod.GetRelativeVector(Vector2.up);
