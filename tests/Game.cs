@@ -69,16 +69,16 @@ public static class Game
     }
 
     /// <summary>
-    /// Drops a trigger spike on the player for one physics step.
+    /// Drops a trigger spike on the player for one physics step; returns what that printed.
     /// </summary>
-    public static void Prick(Player player)
+    public static string Prick(Player player)
     {
         var spike = new GameObject("TestSpike") { tag = "Spike" };
         spike.AddComponent<Collider2D>().isTrigger = true;
         spike.transform.position = player.transform.position;
-        Run("wait 0.05");
+        string log = Run("wait 0.05");
         UnityEngine.Object.Destroy(spike);
-        Run("wait 0.05");
+        return log + Run("wait 0.05");
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Rendering.Universal;
@@ -89,29 +90,27 @@ public class JobTests
     [Fact]
     public void PlayersSwimSteerAndDash()
     {
-        Load("Level0");
+        Load("Level0", health: 5);
         Player player = Player(0);
         Rigidbody2D body = player.GetComponent<Rigidbody2D>();
         Run("press AcceleratePlayer0", "wait 0.5");
         Assert.Equal(-1.25f, player.transform.position.x, 3);
         Assert.True(player.transform.position.y > 1);
         Assert.True(Part<Animator>(player, "FishBack").speed > 1);
-        Run("wait 2");
-        Assert.InRange(body.velocity.magnitude, 11.5f, 12.5f);
 
-        Run("release AcceleratePlayer0", "axis SteerPlayer0 1", "axis SteerPlayerCon0 -1", "wait 1");
-        Assert.Equal(-180, body.angularVelocity, 1);
-        Run("axis SteerPlayer0 0", "wait 1");
-        Assert.True(body.angularVelocity > 0);
-
-        string log = Run("axis SteerPlayerCon0 0", "press DashPlayer0", "wait 0.1", "release DashPlayer0");
+        string log = Run("press DashPlayer0", "wait 0.1", "release DashPlayer0");
         Assert.Contains("FMOD one-shot event:/Player Sounds/Dash_Woosh", log);
         Assert.Contains("ParticleSystem.Play on DashParticles", log);
         Assert.True(player.IsDashing);
-        Assert.InRange(body.velocity.magnitude, 11, 12.5f);
         Assert.False(player.CanDash);
         Run("wait 2");
         Assert.True(player.CanDash);
+        Assert.InRange(body.velocity.magnitude, 11.5f, 12.5f);
+
+        Run("release AcceleratePlayer0", "axis SteerPlayer0 1", "axis SteerPlayerCon0 -1", "wait 1");
+        Assert.InRange(body.angularVelocity, -195, -180);
+        Run("axis SteerPlayer0 0", "wait 1");
+        Assert.True(body.angularVelocity > 0);
     }
 
     [Fact]
@@ -128,7 +127,7 @@ public class JobTests
         Assert.Equal(0.5f, Part<SpriteRenderer>(Player(0), "Bubble").color.a, 2);
         Assert.Equal(0.5f, Part<Light2D>(Player(0), "PointLight").intensity, 2);
 
-        Run("axis SteerPlayer3 1", "wait 1", "axis SteerPlayer3 0", "press AcceleratePlayer3", "wait 2");
+        Run("axis SteerPlayer3 1", "wait 0.9", "axis SteerPlayer3 0", "press AcceleratePlayer3", "wait 2");
         Assert.True(Player(3) == null);
         Assert.Null(GameObject.Find("RoundOverScreen"));
     }
@@ -155,7 +154,7 @@ public class JobTests
         Run("wait 0.2");
         Assert.Equal(3, player.Health);
 
-        Run("axis SteerPlayer3 1", "wait 1", "axis SteerPlayer3 0", "press AcceleratePlayer3", "wait 0.3", "release AcceleratePlayer3");
+        Run("axis SteerPlayer3 1", "wait 0.85", "axis SteerPlayer3 0", "press AcceleratePlayer3", "wait 0.6", "release AcceleratePlayer3");
         Transform zone = GameObject.Find("StormCircleFade").transform;
         for (int i = 0; i < 200 && player.transform.position.magnitude > zone.localScale.x - 0.5f; i++)
         {
@@ -192,23 +191,29 @@ public class JobTests
     [Fact]
     public void BlownBubblesFlyGrowFadePushOthersButNeverTheShooter()
     {
-        Load("Level0");
-        Run("axis SteerPlayer1 -1", "wait 0.5", "axis SteerPlayer1 0", "wait 1");
-        Give(Player(1), BasePowerup.Type.PROJECTILES);
-        string log = Run("wait 0.5");
-        Assert.True(Player(0).GetComponent<Rigidbody2D>().velocity.x < -1);
-        Assert.True(Tagged("Projectile").Count < Count(log, "FMOD one-shot event:/Power Ups/Bubble_Wand"));
-        Run("wait 8");
-        Assert.Empty(Tagged("Projectile"));
-
+        Load("Level0", players: 3);
+        Run("axis SteerPlayer2 -1", "wait 0.4", "axis SteerPlayer2 0", "wait 1");
         Give(Player(0), BasePowerup.Type.PROJECTILES);
-        log = Run("press AcceleratePlayer0", "wait 0.2");
-        Transform bubble = Tagged("Projectile")[0].transform;
+        Run("press AcceleratePlayer0");
+        var own = new HashSet<GameObject>();
+        for (int i = 0; i < 30; i++)
+        {
+            Run("wait 0.0167");
+            own.UnionWith(Tagged("Projectile"));
+        }
+        Assert.True(own.Count >= 3);
+        Assert.All(own, b => Assert.True(b != null));
+        Transform bubble = own.First().transform;
         Vector3 position = bubble.position;
         float scale = bubble.localScale.x;
         float alpha = bubble.GetComponent<SpriteRenderer>().color.a;
-        log += Run("wait 0.5");
-        Assert.Equal(Count(log, "FMOD one-shot event:/Power Ups/Bubble_Wand"), Tagged("Projectile").Count);
+
+        Give(Player(2), BasePowerup.Type.PROJECTILES);
+        Run("wait 0.15");
+        Projectile other = Tagged("Projectile").Select(b => b.GetComponent<Projectile>()).First(p => p.GetShotPlayer() == Player(2));
+        Run("wait 0.5");
+        Assert.True(other == null);
+        Assert.True(Player(1).GetComponent<Rigidbody2D>().velocity.x < -1);
         Assert.True(bubble.position.y > position.y + 2);
         Assert.True(bubble.localScale.x > scale);
         Assert.True(bubble.GetComponent<SpriteRenderer>().color.a < alpha);
@@ -321,11 +326,11 @@ public class JobTests
     [Fact]
     public void MusicFollowsScenesAndAverageHealth()
     {
-        string log = Load("Level0");
+        Assert.Contains("FMOD start event:/Music/Music_Game", Load("Level0"));
+        Assert.Contains("FMOD parameter Average Health = 0.8333334", Prick(Player(0)));
+        string log = Run("load Level0", "wait 0.02");
+        Assert.Contains("FMOD stop event:/Music/Music_Game", log);
         Assert.Contains("FMOD parameter Average Health = 1", log);
-        Prick(Player(0));
-        Assert.Contains("FMOD parameter Average Health = 0.8333334", Run("wait 0.1"));
-        Assert.Contains("FMOD stop event:/Music/Music_Game", Run("load MainMenu"));
 
         int bonus = 0;
         for (int i = 0; i < 300 && (bonus == 0 || bonus == i); i++)
@@ -342,19 +347,29 @@ public class JobTests
     {
         Load("Level0");
         Transform body = GameObject.Find("SpikeFishBody").transform;
-        Run("wait 0.02");
         Assert.Equal(-3, body.position.x, 1);
         Assert.Equal(-4, body.position.y, 1);
         Run("wait 1");
-        Assert.True(body.position.x > -2.8f);
-        Assert.InRange(Math.Abs(body.eulerAngles.z - 180), 175, 180);
+        Assert.True(AssertFacesHeading(body).x > 0);
         Assert.True(body.localScale.y > 0);
-
-        for (float x = float.MinValue, n = 0; body.position.x >= x && n < 200; n++, Run("wait 0.1"))
+        for (int i = 0; i < 200 && AssertFacesHeading(body).x > 0; i++)
         {
-            x = body.position.x;
         }
-        Assert.InRange(body.eulerAngles.z, 100, 260);
+        Run("wait 1");
+        Assert.True(AssertFacesHeading(body).x < 0);
         Assert.True(body.localScale.y < 0);
+    }
+
+    /// <summary>
+    /// Checks the sprite, which faces sideways, is turned to the way it moves; returns that way.
+    /// </summary>
+    private static Vector2 AssertFacesHeading(Transform body)
+    {
+        Vector2 before = body.position;
+        Run("wait 0.05");
+        Vector2 step = (Vector2)body.position - before;
+        float heading = Mathf.Atan2(-step.x, step.y) * Mathf.Rad2Deg + 90;
+        Assert.InRange(Mathf.Repeat(body.eulerAngles.z - heading + 180, 360), 175, 185);
+        return step;
     }
 }

@@ -58,7 +58,7 @@ public class RuleTests
     [Fact]
     public void InfiniteDashLastsWhileAnyPickupStillRuns()
     {
-        Load("Level0");
+        Load("Level0", health: 5);
         Player player = Player(1);
         Give(player, BasePowerup.Type.DASH);
         Run("wait 3");
