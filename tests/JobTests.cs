@@ -91,14 +91,14 @@ public class JobTests
     public void PlayersSwimSteerAndDash()
     {
         Load("Level0", health: 5);
-        Player player = Player(0);
+        Player player = Player(1);
         Rigidbody2D body = player.GetComponent<Rigidbody2D>();
-        Run("press AcceleratePlayer0", "wait 0.5");
-        Assert.Equal(-1.25f, player.transform.position.x, 3);
+        Run("press AcceleratePlayer1", "wait 0.5");
+        Assert.Equal(1.25f, player.transform.position.x, 3);
         Assert.True(player.transform.position.y > 1);
         Assert.True(Part<Animator>(player, "FishBack").speed > 1);
 
-        string log = Run("press DashPlayer0", "wait 0.1", "release DashPlayer0");
+        string log = Run("press DashPlayer1", "wait 0.1", "release DashPlayer1");
         Assert.Contains("FMOD one-shot event:/Player Sounds/Dash_Woosh", log);
         Assert.Contains("ParticleSystem.Play on DashParticles", log);
         Assert.True(player.IsDashing);
@@ -107,9 +107,9 @@ public class JobTests
         Assert.True(player.CanDash);
         Assert.InRange(body.velocity.magnitude, 11.5f, 12.5f);
 
-        Run("release AcceleratePlayer0", "axis SteerPlayer0 1", "axis SteerPlayerCon0 -1", "wait 1");
+        Run("release AcceleratePlayer1", "axis SteerPlayer1 1", "axis SteerPlayerCon1 -1", "wait 1");
         Assert.InRange(body.angularVelocity, -195, -180);
-        Run("axis SteerPlayer0 0", "wait 1");
+        Run("axis SteerPlayer1 0", "wait 1");
         Assert.True(body.angularVelocity > 0);
     }
 
