@@ -60,7 +60,7 @@ public static class Program
                     Click(Find(words[1]), words[2], words.Length > 3 ? words[3] : null);
                     break;
                 case "show":
-                    Show(words.Length > 1 ? Find(words[1]) : null);
+                    Show(words.Length > 1 ? Find(string.Join(" ", words.Skip(1))) : null);
                     break;
                 default:
                     throw new ArgumentException("unknown command " + words[0]);
