@@ -261,11 +261,6 @@ namespace UnityEngine
             get { return gameObject.transform; }
         }
 
-        public string tag
-        {
-            get { return gameObject.tag; }
-        }
-
         public override string name
         {
             get { return gameObject.name; }
