@@ -63,9 +63,17 @@ public static class Game
         return Engine.objects.Where(o => o.CompareTag(tag)).ToList();
     }
 
-    public static T Part<T>(Player player, string name)
+    public static List<PlayerFollowHUD> Huds()
     {
-        return player.gameObject.GetComponentsInChildren<Transform>().First(t => t.name == name).GetComponent<T>();
+        return Engine.objects.Select(o => o.GetComponent<PlayerFollowHUD>()).Where(h => h != null).ToList();
+    }
+
+    /// <summary>
+    /// The component of type T on the owner's descendant of that name.
+    /// </summary>
+    public static T Part<T>(Component owner, string name)
+    {
+        return owner.gameObject.GetComponentsInChildren<Transform>().First(t => t.name == name).GetComponent<T>();
     }
 
     /// <summary>

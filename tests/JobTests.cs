@@ -77,7 +77,7 @@ public class JobTests
             Assert.Equal(gameManager.GetPlayerColour(i), Part<Light2D>(player, "Spotlight").color);
             Assert.Equal(4, player.Health);
         }
-        var huds = Engine.objects.Select(o => o.GetComponent<PlayerFollowHUD>()).Where(h => h != null).ToList();
+        var huds = Huds();
         Assert.Equal(new[] { 0, 1, 2, 3 }, huds.Select(h => h.TargetPlayer.PlayerID));
         Assert.All(huds, h => Assert.Equal(4, h.gameObject.GetComponentsInChildren<SpriteRenderer>().Count(r => r.name.StartsWith("Heart"))));
         Assert.Equal(new[] { 0, 0, 0, 0 }, GameSettings.playerWins);
@@ -294,8 +294,8 @@ public class JobTests
     {
         Load("Level0");
         Player player = Player(1);
-        PlayerFollowHUD hud = Engine.objects.Select(o => o.GetComponent<PlayerFollowHUD>()).First(h => h != null && h.TargetPlayer == player);
-        Transform bar = hud.gameObject.GetComponentsInChildren<Transform>().First(t => t.name == "DashMaskPivot");
+        PlayerFollowHUD hud = Huds().First(h => h.TargetPlayer == player);
+        Transform bar = Part<Transform>(hud, "DashMaskPivot");
         SpriteRenderer[] hearts = hud.gameObject.GetComponentsInChildren<SpriteRenderer>().Where(r => r.name.StartsWith("Heart")).ToArray();
         Run("wait 0.1");
         Assert.All(hearts, h => Assert.Equal(0, h.color.a));
