@@ -49,7 +49,8 @@ public class LevelMusicManager : MonoBehaviour
 
     void OnDestroy()
     {
-        // The instance is not released here, only stopped.
+        // The instance is stopped, then released so the audio system can free it.
         levelMusic.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+        levelMusic.release();
     }
 }

@@ -29,8 +29,8 @@ public class StormCircle : MonoBehaviour
         // other walls use the same speed, so they arrive at different times if they start at other
         // distances.
         closeSpeed = Mathf.Abs(sideWalls[0].transform.position.magnitude) / timeToTake;
-        // Scaled so the circle reaches zero in timeToTake seconds.
-        circleCloseSpeed = circleFade.transform.localScale.x * 2 / timeToTake;
+        // Scaled so the circle reaches zero in timeToTake seconds; it moves along its 2D scale.
+        circleCloseSpeed = ((Vector2)circleFade.transform.localScale).magnitude / timeToTake;
     }
 
     // Update is called once per frame
