@@ -31,13 +31,13 @@ public class LevelMusicManager : MonoBehaviour
 
     void playSelectedTrack()
     {
-        DoYouGetVectord();
+        RollBonusTrack();
         levelMusic = RuntimeManager.CreateInstance(musicName);
         levelMusic.start();
         RuntimeManager.StudioSystem.setParameterByName("Average Health", musicLevel);
     }
 
-    void DoYouGetVectord()
+    void RollBonusTrack()
     {
         // Range(0, 11) returns 0 to 10, so there is a 1 in 11 chance of swapping in the alternate
         // track.
