@@ -17,7 +17,7 @@ public class FollowCamera : MonoBehaviour
     private Vector3 targetPos;
     private float targetZoom;
     private float minimumZoom = 5f;
-    private float aheadOffset = 4f;
+    private float zoomMargin = 4f;
 
     private Camera cam;
 
@@ -78,7 +78,7 @@ public class FollowCamera : MonoBehaviour
         // The zoom is half the diagonal of the players' bounding box plus a margin, and never
         // below minimumZoom: a 6×8 box gives 5 + 4 = 9.
         targetZoom = (topRight - bottomLeft).magnitude / 2f;
-        targetZoom += aheadOffset;
+        targetZoom += zoomMargin;
         targetZoom = Mathf.Clamp(targetZoom, minimumZoom, targetZoom);
 
         // The divisor of about 0.1/deltaTime closes the gap over roughly 0.1 s at any frame rate;

@@ -413,10 +413,10 @@ public class Player : MonoBehaviour
                 // Spawns one unit ahead of the fish so the bubble does not start inside the
                 // player.
                 bubble.transform.position = (Vector2)transform.position + rigBod.GetRelativeVector(Vector2.up);
-                Vector2 randomXZ = new Vector2(Random.Range(-0.5f, 0.5f), Random.Range(-0.5f, 0.5f));
+                Vector2 randomJitter = new Vector2(Random.Range(-0.5f, 0.5f), Random.Range(-0.5f, 0.5f));
                 // Inherits 60% of the player's velocity plus 5 units forward, with up to 0.5
                 // random jitter per axis.
-                bubble.SetVelocity((rigBod.velocity*0.6f) + (rigBod.GetRelativeVector(Vector2.up) * 5) + randomXZ);
+                bubble.SetVelocity((rigBod.velocity*0.6f) + (rigBod.GetRelativeVector(Vector2.up) * 5) + randomJitter);
             }
             yield return null;
         }

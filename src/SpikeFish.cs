@@ -61,7 +61,7 @@ public class SpikeFish : MonoBehaviour
 
         // Flips vertically when the horizontal direction changes, so the sprite is not shown
         // upside down.
-        if(deltaXVel != Mathf.Sign(velocity.x))
+        if(lastXVelSign != Mathf.Sign(velocity.x))
         {
             if(velocity.x < 0)
             {
@@ -73,8 +73,8 @@ public class SpikeFish : MonoBehaviour
             }
         }
 
-        deltaXVel = Mathf.Sign(velocity.x);
+        lastXVelSign = Mathf.Sign(velocity.x);
     }
 
-    float deltaXVel;
+    float lastXVelSign;
 }
