@@ -53,14 +53,14 @@ public class FollowCamera : MonoBehaviour
         {
             averagePos = Vector2.zero;
             activePlayerCount = 0;
-            bottomLeft = (Vector2)players[firstActivePlayer].transform.position;
-            topRight = (Vector2)players[firstActivePlayer].transform.position;
+            bottomLeft = players[firstActivePlayer].transform.position;
+            topRight = players[firstActivePlayer].transform.position;
 
             for (int i = 0; i < players.Count; ++i)
             {
                 if (players[i].isActiveAndEnabled && players[i].Health > 0)
                 {
-                    Vector2 currentPlayerPos = (Vector2)players[i].transform.position;
+                    Vector2 currentPlayerPos = players[i].transform.position;
                     averagePos += currentPlayerPos;
 
                     if (currentPlayerPos.x < bottomLeft.x) { bottomLeft.x = currentPlayerPos.x; }

@@ -33,7 +33,7 @@ public class PlayerWinCounter : MonoBehaviour
             {
                 // Each call adds new clones and never removes old ones, so this should run only
                 // once per counter.
-                currentCrown = Instantiate(crownImage) as Image;
+                currentCrown = Instantiate(crownImage);
                 currentCrown.gameObject.transform.SetParent(this.gameObject.transform, false);
 
                 Vector2 pos = currentCrown.rectTransform.anchoredPosition;
